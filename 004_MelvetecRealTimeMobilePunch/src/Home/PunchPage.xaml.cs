@@ -1,8 +1,5 @@
 using Android.Content;
 using Android.Views.InputMethods;
-using Android.Widget;
-using CommunityToolkit.Maui.Core.Extensions;
-using CommunityToolkit.Maui.Views;
 using DevExpress.Maui.Editors;
 using Melvetec.RealTime.MobilePunch.Communications;
 using Melvetec.RealTime.MobilePunch.Configuration;

@@ -1,0 +1,5 @@
+using Microsoft.Maui.Controls;
+namespace DevExpress.Maui.CollectionView.Internal {
+    public class Generic : ResourceDictionary {
+    }
+}

@@ -1,0 +1,35 @@
+// Stand-in for MAUI's Android application and activity bases and for Platform.CurrentActivity,
+// which exist only in MAUI's Android build.
+using Android.Runtime;
+
+namespace Microsoft.Maui
+{
+    public abstract class MauiApplication : Android.App.Application
+    {
+        protected MauiApplication(IntPtr handle, JniHandleOwnership ownership)
+        {
+        }
+
+        public static MauiApplication Current { get; private set; } = null!;
+
+        public IServiceProvider Services { get; private set; } = null!;
+
+        public IApplication Application { get; private set; } = null!;
+
+        protected abstract MauiApp CreateMauiApp();
+    }
+
+    public class MauiAppCompatActivity : Android.App.Activity
+    {
+    }
+}
+
+public static class PlatformExtensions
+{
+    internal static Android.App.Activity? Activity { get; set; }
+
+    extension(Microsoft.Maui.ApplicationModel.Platform)
+    {
+        public static Android.App.Activity? CurrentActivity => Activity;
+    }
+}
