@@ -11,7 +11,7 @@ namespace Melvetec.RealTime.MobilePunch.Communications;
 /// </summary>
 public sealed class ApiConnection
 {
-    private static string BaseAddress => "https://mobileapi.timeclock.example/api/v2/mobile/";
+    private static string BaseAddress => Environment.GetEnvironmentVariable("TIMECLOCK_API_URL") ?? "https://mobileapi.timeclock.example/api/v2/mobile/";
     private readonly JsonSerializerOptions options =
         new()
         {
