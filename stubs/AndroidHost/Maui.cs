@@ -1,6 +1,7 @@
 // Stand-in for MAUI's Android application and activity bases and for Platform.CurrentActivity,
 // which exist only in MAUI's Android build.
 using Android.Runtime;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace Microsoft.Maui
 {
@@ -17,6 +18,14 @@ namespace Microsoft.Maui
         public IApplication Application { get; private set; } = null!;
 
         protected abstract MauiApp CreateMauiApp();
+
+        /// <summary>Builds the app, as Android's start of the process does.</summary>
+        internal void Start()
+        {
+            Current = this;
+            Services = CreateMauiApp().Services;
+            Application = Services.GetRequiredService<IApplication>();
+        }
     }
 
     public class MauiAppCompatActivity : Android.App.Activity

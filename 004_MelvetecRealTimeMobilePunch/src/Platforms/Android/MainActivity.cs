@@ -1,0 +1,5 @@
+namespace Melvetec.RealTime.MobilePunch;
+
+public class MainActivity : MauiAppCompatActivity
+{
+}
