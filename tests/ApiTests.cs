@@ -17,7 +17,7 @@ public class ApiTests
 
         Assert.Equal("Bob Dunn", configuration.EmployeeName);
         Assert.Equal(1001, configuration.CompanyNumber);
-        Assert.Equal([PunchType.Auto, PunchType.Switch], configuration.PunchTypes.Select(t => t.Value));
+        Assert.Equal([PunchType.Auto, PunchType.Switch, PunchType.BreakLeave, PunchType.BreakReturn], configuration.PunchTypes.Select(t => t.Value));
         Assert.Equal("D2", configuration.GetTrackingLevel(1).DefaultItemId);
         Assert.Empty(configuration.GetTrackingLevel(8).Items);
     }

@@ -21,7 +21,7 @@ public sealed class Device : IAsyncDisposable
     /// <summary>Closes the app and launches it again on the same data.</summary>
     public void Restart()
     {
-        Phone.Ui.Stop();
+        Phone.Close();
         Phone = Phone.Launch<MainApplication, MainActivity>();
     }
 
@@ -41,7 +41,7 @@ public sealed class Device : IAsyncDisposable
 
     public async ValueTask DisposeAsync()
     {
-        Phone.Ui.Stop();
+        Phone.Close();
         await api.DisposeAsync();
     }
 }

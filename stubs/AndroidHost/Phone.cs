@@ -81,6 +81,16 @@ public sealed class Phone
                 output.Write(Do(line));
             }
         }
+        Close();
+    }
+
+    /// <summary>Closes the app as Android does when its activity ends: the window is destroyed, then the UI thread stops.</summary>
+    public void Close()
+    {
+        if (!IsClosed)
+        {
+            Ui.Invoke(DestroyWindow);
+        }
         Ui.Stop();
     }
 
@@ -146,8 +156,7 @@ public sealed class Phone
                 combo.SelectedValue = Member(item, combo.ValueMember);
                 return null;
             case ["back"]:
-                IsClosed = !Window.Page!.SendBackButtonPressed();
-                return null;
+                return Window.Page!.SendBackButtonPressed() ? null : DestroyWindow();
             case ["answer", var choice]:
                 if (alert == null || (choice != alert.Accept && choice != alert.Cancel))
                 {
@@ -160,6 +169,13 @@ public sealed class Phone
             default:
                 return "unknown command";
         }
+    }
+
+    private string? DestroyWindow()
+    {
+        IsClosed = true;
+        ((IWindow)Window).Destroying();
+        return null;
     }
 
     /// <summary>Waits until the app has done what the last input started, or shows an alert.</summary>
