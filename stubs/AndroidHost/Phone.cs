@@ -37,7 +37,7 @@ public sealed class Phone
     /// <summary>The page on the screen.</summary>
     public Page Page => ((Shell)Window.Page!).CurrentPage;
 
-    /// <summary>Set once the back button has closed the app.</summary>
+    /// <summary>Set once the app is closed, by the back button or by Close.</summary>
     public bool IsClosed { get; private set; }
 
     /// <summary>Starts the app as Android does: the application, then the launcher activity and its window.</summary>
