@@ -22,7 +22,8 @@ public class PunchTests
         Assert.Contains("ComboBox 2: (none) of Job 100, Job 200", alice);
         Assert.DoesNotContain("ComboBox 3", alice);
 
-        var bob = device.Do("tap LogoutButton", "answer Yes", "type UsernameInput bob", "type PasswordInput bob-pass", "tap LoginButton");
+        device.Do("tap LogoutButton", "answer Yes");
+        var bob = device.LogIn("bob", "bob-pass");
         Assert.Contains("Button AutoButton", bob);
         Assert.Contains("Button SwitchButton", bob);
         Assert.DoesNotContain("InButton", bob);
@@ -110,7 +111,9 @@ public class PunchTests
         Assert.Contains("Label ClockStatusLabel \"Off Clock\" [Red]", screen);
         Assert.Null((await MauiApplication.Current.Services.GetRequiredService<EmployeeStatusService>().GetStatus()).LastPunch);
 
-        screen = device.Do("tap LogoutButton", "answer Yes", "type UsernameInput bob", "type PasswordInput bob-pass", "tap LoginButton", "tap AutoButton");
+        device.Do("tap LogoutButton", "answer Yes");
+        device.LogIn("bob", "bob-pass");
+        screen = device.Do("tap AutoButton");
         Assert.Contains("Label ClockStatusLabel \"On Clock\" [LightGreen]", screen);
     }
 }
