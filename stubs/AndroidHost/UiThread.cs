@@ -17,9 +17,6 @@ public sealed class UiThread : IDispatcher, IDispatcherProvider
         thread.Start();
     }
 
-    /// <summary>The errors that the app left unhandled.</summary>
-    public ConcurrentQueue<Exception> Errors { get; } = new();
-
     public bool IsDispatchRequired => Thread.CurrentThread != thread;
 
     /// <summary>Nothing queued, nothing running, and no async void handler of the app still under way.</summary>
@@ -84,7 +81,6 @@ public sealed class UiThread : IDispatcher, IDispatcherProvider
             }
             catch (Exception e)
             {
-                Errors.Enqueue(e);
                 Console.Error.WriteLine($"Unhandled: {e}");
             }
             Interlocked.Decrement(ref busy);
