@@ -13,6 +13,7 @@ public sealed class Device : IAsyncDisposable
         Environment.SetEnvironmentVariable("PHONE_DATA_DIR", Directory.CreateTempSubdirectory().FullName);
         Environment.SetEnvironmentVariable("PHONE_NETWORK", network);
         Environment.SetEnvironmentVariable("PHONE_LOCATION_PERMISSION", locationPermission);
+        Environment.SetEnvironmentVariable("PHONE_LOCATION", null);
         var device = new Device { api = await ApiServer.Start() };
         device.Phone = Phone.Launch<MainApplication, MainActivity>();
         return device;

@@ -50,13 +50,21 @@ public class PunchTests
     [Fact]
     public async Task PunchShowsTheNewStatusAndResetsThePage()
     {
+        // A phone whose time zone is not UTC
+        string? timeZone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "America/Toronto");
+        TimeZoneInfo.ClearCachedData();
         await using var device = await Device.Start();
         device.LogIn("alice", "alice-pass");
 
+        var punchedAt = DateTime.Now;
         var screen = device.Do("pick 1 Packing", "pick 2 Job 200", "type NoteEditor left early", "tap InButton");
+        Environment.SetEnvironmentVariable("TZ", timeZone);
+        TimeZoneInfo.ClearCachedData();
 
         Assert.Contains("Label ClockStatusLabel \"On Clock\" [LightGreen]", screen);
-        Assert.Contains($"Label LastPunchDateLabel \"{DateTime.Now.ToShortDateString()}\"", screen);
+        Assert.Contains($"Label LastPunchDateLabel \"{punchedAt.ToShortDateString()}\"", screen);
+        Assert.Matches($"Label LastPunchTimeLabel \"({punchedAt.ToShortTimeString()}|{punchedAt.AddMinutes(1).ToShortTimeString()})\"", screen);
         Assert.Contains("Label \"Packing\" [Blue]", screen);
         Assert.Contains("Label \"Job 200\" [Blue]", screen);
         Assert.Contains("ComboBox 1: Assembly of", screen);
@@ -75,11 +83,19 @@ public class PunchTests
         await otherDevice.Post("Punch", new PunchRequest { PunchType = PunchType.BreakLeave });
         Assert.Contains("Label ClockStatusLabel \"On Break\" [Orange]", device.Do("wait 11"));
 
+        // A refresh that fails keeps the status shown, and the next one goes on
+        string apiUrl = Environment.GetEnvironmentVariable("TIMECLOCK_API_URL")!;
+        Environment.SetEnvironmentVariable("TIMECLOCK_API_URL", "http://127.0.0.1:1/");
+        Assert.Contains("Label ClockStatusLabel \"On Break\" [Orange]", device.Do("wait 11"));
+        Environment.SetEnvironmentVariable("TIMECLOCK_API_URL", apiUrl);
+        await otherDevice.Post("Punch", new PunchRequest { PunchType = PunchType.BreakReturn });
+        Assert.Contains("Label ClockStatusLabel \"On Clock\" [LightGreen]", device.Do("wait 11"));
+
         var punchPage = device.Phone.Page;
         device.Do("tap ConfigButton");
-        await otherDevice.Post("Punch", new PunchRequest { PunchType = PunchType.BreakReturn });
+        await otherDevice.Post("Punch", new PunchRequest { PunchType = PunchType.BreakLeave });
         device.Do("wait 11");
-        Assert.Equal("On Break", device.Phone.Ui.Invoke(() => punchPage.FindByName<Label>("ClockStatusLabel").Text));
+        Assert.Equal("On Clock", device.Phone.Ui.Invoke(() => punchPage.FindByName<Label>("ClockStatusLabel").Text));
     }
 
     [Fact]
@@ -109,11 +125,19 @@ public class PunchTests
         Assert.Contains("Alert: Location Required: \"Cannot punch without location.\" [OK]", screen);
         screen = device.Do("answer OK");
         Assert.Contains("Label ClockStatusLabel \"Off Clock\" [Red]", screen);
+
+        // Location services switched off
+        Environment.SetEnvironmentVariable("PHONE_LOCATION_PERMISSION", "granted");
+        Environment.SetEnvironmentVariable("PHONE_LOCATION", "off");
+        Assert.Contains("Alert: Location Required: \"Cannot punch without location.\" [OK]", device.Do("tap InButton"));
+        device.Do("answer OK");
         Assert.Null((await MauiApplication.Current.Services.GetRequiredService<EmployeeStatusService>().GetStatus()).LastPunch);
 
         device.Do("tap LogoutButton", "answer Yes");
         device.LogIn("bob", "bob-pass");
-        screen = device.Do("tap AutoButton");
+        Assert.Contains("Label ClockStatusLabel \"On Break\" [Orange]", device.Do("tap BreakLeaveButton"));
+        Environment.SetEnvironmentVariable("PHONE_LOCATION_PERMISSION", "denied");
+        screen = device.Do("tap SwitchButton");
         Assert.Contains("Label ClockStatusLabel \"On Clock\" [LightGreen]", screen);
     }
 }

@@ -16,13 +16,13 @@ namespace AndroidHost
         /// <summary>"granted" (the default) or "denied": the user's answer when the app asks.</summary>
         public static PermissionStatus LocationPermission => Get("PHONE_LOCATION_PERMISSION", "granted") == "denied" ? PermissionStatus.Denied : PermissionStatus.Granted;
 
-        /// <summary>"latitude,longitude".</summary>
-        public static Location Location
+        /// <summary>"latitude,longitude", or "off" (null) when location services are switched off.</summary>
+        public static Location? Location
         {
             get
             {
                 var parts = Get("PHONE_LOCATION", "45.5017,-73.5673").Split(',');
-                return new Location(double.Parse(parts[0], CultureInfo.InvariantCulture), double.Parse(parts[1], CultureInfo.InvariantCulture));
+                return parts[0] == "off" ? null : new Location(double.Parse(parts[0], CultureInfo.InvariantCulture), double.Parse(parts[1], CultureInfo.InvariantCulture));
             }
         }
 
@@ -98,15 +98,16 @@ namespace AndroidHost
     {
         public bool IsListeningForeground => false;
 
-        public bool IsEnabled => true;
+        public bool IsEnabled => Settings.Location != null;
 
         public event EventHandler<GeolocationLocationChangedEventArgs>? LocationChanged { add { } remove { } }
 
         public event EventHandler<GeolocationListeningFailedEventArgs>? ListeningFailed { add { } remove { } }
 
-        public Task<Location?> GetLastKnownLocationAsync() => Task.FromResult<Location?>(Settings.Location);
+        public Task<Location?> GetLastKnownLocationAsync() => Task.FromResult(Settings.Location);
 
-        public Task<Location?> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) => Task.FromResult<Location?>(Settings.Location);
+        public Task<Location?> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) =>
+            Settings.Location is { } location ? Task.FromResult<Location?>(location) : Task.FromException<Location?>(new FeatureNotEnabledException("Location services are switched off."));
 
         public Task<bool> StartListeningForegroundAsync(GeolocationListeningRequest request) => Task.FromResult(false);
 

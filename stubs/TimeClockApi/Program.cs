@@ -2,6 +2,7 @@
 // here: sessions, each employee's configuration, the clock status and punches, worked out from
 // employees.json beside it. Punches are kept in memory. Listens on 127.0.0.1, port from --port.
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.Text.Json.Nodes;
 using System.Text.Json.Serialization;
 
@@ -74,8 +75,10 @@ namespace TimeClockApi
                 JsonObject? lastPunch = null;
                 if (last != null)
                 {
-                    // The time is the one the device sent with the punch.
-                    lastPunch = new JsonObject { ["timestamp"] = (string?)last["utcTimestamp"] };
+                    // The punch's time is recorded as the UTC date and time it was sent with, and shown
+                    // in the device's time zone.
+                    var utcTimestamp = DateTimeOffset.Parse((string)last["utcTimestamp"]!, CultureInfo.InvariantCulture).DateTime;
+                    lastPunch = new JsonObject { ["timestamp"] = DateTime.SpecifyKind(utcTimestamp + TimeSpan.Parse(timeZoneOffset ?? "0"), DateTimeKind.Unspecified) };
                     for (int i = 1; i <= 8; i++)
                     {
                         lastPunch[$"trackingLevel{i}ItemName"] = (string?)Item(employee, i, (string?)last[$"trackingLevel{i}ItemId"])?["name"];

@@ -219,8 +219,14 @@ public partial class PunchPage : ContentPage
 			return;
 		}
 
-		// Refresh the status report
+		// Refresh the status report. A failed request (no status) keeps what is shown, and the
+		// timer tries again on its next tick.
 		var status = await employeeStatusService.GetStatus();
+		if (status == null)
+		{
+			statusRefreshTimer.Start();
+			return;
+		}
 
 		// Update the clock status
 		ClockStatusLabel.Text = status.ClockStatus;
@@ -321,8 +327,21 @@ public partial class PunchPage : ContentPage
 		// configuration requires location.
 		if (locationStatus == PermissionStatus.Granted)
 		{
-			// Get the current location
-			location = await Geolocation.GetLocationAsync();
+			// Get the current location. With location services switched off or missing there is
+			// none, and the punch is handled as one without permission.
+			try
+			{
+				location = await Geolocation.GetLocationAsync();
+			}
+			catch (Exception ex) when (ex is FeatureNotEnabledException or FeatureNotSupportedException)
+			{
+				if (employeeConfiguration!.RequireLocationService)
+				{
+					await DisplayAlert("Location Required", "Cannot punch without location.", "OK");
+					IsBusy = false;
+					return;
+				}
+			}
 		}
 		else if (employeeConfiguration!.RequireLocationService)
 		{
@@ -332,7 +351,7 @@ public partial class PunchPage : ContentPage
 		}
 
 		// Compile the punch information
-		var punchTimestampUtc = DateTime.Now;
+		var punchTimestampUtc = DateTime.UtcNow;
 		var punchRequest = new PunchRequest
 		{
 			PunchType = punchType,
