@@ -78,7 +78,7 @@ namespace TimeClockApi
                     // The punch's time is recorded as the UTC date and time it was sent with, and shown
                     // in the device's time zone.
                     var utcTimestamp = DateTimeOffset.Parse((string)last["utcTimestamp"]!, CultureInfo.InvariantCulture).DateTime;
-                    lastPunch = new JsonObject { ["timestamp"] = DateTime.SpecifyKind(utcTimestamp + TimeSpan.Parse(timeZoneOffset ?? "0"), DateTimeKind.Unspecified) };
+                    lastPunch = new JsonObject { ["timestamp"] = utcTimestamp + TimeSpan.Parse(timeZoneOffset ?? "0") };
                     for (int i = 1; i <= 8; i++)
                     {
                         lastPunch[$"trackingLevel{i}ItemName"] = (string?)Item(employee, i, (string?)last[$"trackingLevel{i}ItemId"])?["name"];
