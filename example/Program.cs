@@ -1,5 +1,5 @@
-// The library parts at work: the Java type registrations (001) as the Android runtime uses them,
-// and the collection view's two themes (002, with 003).
+// The library parts at work: the Java type registrations as the Android runtime uses them,
+// and the collection view's two themes, with the core theme dictionaries.
 using Android.Runtime;
 using DevExpress.Maui.CollectionView.Internal;
 
