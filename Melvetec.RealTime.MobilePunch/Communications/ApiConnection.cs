@@ -118,16 +118,15 @@ public sealed class ApiConnection
         HttpResponseMessage response = await client.PostAsJsonAsync(route, value);
         if (response.IsSuccessStatusCode)
         {
-            var s = await response.Content.ReadAsStringAsync();
-            return RequestResponse.Success(s);
+            return RequestResponse.Success(await response.Content.ReadAsStringAsync());
         }
-        var d = await response.Content.ReadAsStringAsync();
-        if (string.IsNullOrEmpty(d))
+        var errorBody = await response.Content.ReadAsStringAsync();
+        if (string.IsNullOrEmpty(errorBody))
         {
             // With an empty error body, the HTTP reason phrase is used as the message.
             return RequestResponse.Fail<string>(response.ReasonPhrase!);
         }
         // Strips surrounding quotes, since an error body sent as a JSON string arrives quoted.
-        return RequestResponse.Fail<string>(d.Trim('\"'));
+        return RequestResponse.Fail<string>(errorBody.Trim('\"'));
     }
 }
