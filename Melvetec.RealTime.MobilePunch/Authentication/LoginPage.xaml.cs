@@ -42,7 +42,7 @@ public partial class LoginPage : ContentPage
 
     private async void LoginButton_Clicked(object sender, EventArgs e)
     {
-        if (Connectivity.Current.NetworkAccess == Microsoft.Maui.Networking.NetworkAccess.Internet)
+        if (Connectivity.Current.NetworkAccess == NetworkAccess.Internet)
         {
             await Login();
         }

@@ -116,10 +116,10 @@ public partial class PunchPage : ContentPage
 			inputGrid.AddColumnDefinition(new ColumnDefinition { Width = new GridLength(0.5, GridUnitType.Star) });
 			inputGrid.AddColumnDefinition(new ColumnDefinition { Width = new GridLength(0.5, GridUnitType.Star) });
 			var nameLabel = new Label { FontSize = 15, Text = tlevel.Name, IsVisible = true, TextColor = Colors.Gray };
-			Microsoft.Maui.Controls.Grid.SetColumn(nameLabel, 0);
+			Grid.SetColumn(nameLabel, 0);
 			inputGrid.Children.Add(nameLabel);
 			var itemLabel = new Label { FontSize = 15, IsVisible = true, TextColor = Colors.Blue };
-			Microsoft.Maui.Controls.Grid.SetColumn(itemLabel, 1);
+			Grid.SetColumn(itemLabel, 1);
 			inputGrid.Children.Add(itemLabel);
 			// Keyed by level number (1-8) so RefreshStatus can show the last punch's item name for
 			// each level.
@@ -168,7 +168,7 @@ public partial class PunchPage : ContentPage
         var inputService = (InputMethodManager)MauiApplication.Current.GetSystemService(Context.InputMethodService)!;    
         if (inputService != null)
         {
-            var currentFocus = Microsoft.Maui.ApplicationModel.Platform.CurrentActivity!.CurrentFocus;    
+            var currentFocus = Platform.CurrentActivity!.CurrentFocus;    
             inputService.HideSoftInputFromWindow(currentFocus?.WindowToken, HideSoftInputFlags.None);    
         }
     }
@@ -201,7 +201,7 @@ public partial class PunchPage : ContentPage
 	{
 		await MainThread.InvokeOnMainThreadAsync(RefreshStatus);
 
-		statusRefreshTimer!.Start();
+		statusRefreshTimer.Start();
 	}
 
 	/// <summary>
@@ -309,8 +309,7 @@ public partial class PunchPage : ContentPage
 	private async Task SubmitPunch(PunchType punchType)
 	{
 		// Double check and effect network connection before punching
-		var networkConnection = Connectivity.Current.NetworkAccess;
-		if (networkConnection != NetworkAccess.Internet)
+		if (Connectivity.Current.NetworkAccess != NetworkAccess.Internet)
 		{
 			await DisplayAlert("No Internet", "You must have an internet connection to punch.", "OK");
 			return;
@@ -320,7 +319,7 @@ public partial class PunchPage : ContentPage
 		var locationStatus = await CheckAndRequestLocationPermission();
 		Location? location = null;
 
-		// Indicate the app is busy while ompiling the punch/submitting
+		// Indicate the app is busy while compiling the punch/submitting
 		IsBusy = true;
 
 		// Without permission, a punch still goes through with empty coordinates unless the
@@ -351,11 +350,10 @@ public partial class PunchPage : ContentPage
 		}
 
 		// Compile the punch information
-		var punchTimestampUtc = DateTime.UtcNow;
 		var punchRequest = new PunchRequest
 		{
 			PunchType = punchType,
-			UtcTimestamp = punchTimestampUtc,
+			UtcTimestamp = DateTime.UtcNow,
 			TimeZoneOffset = TimeZoneInfo.Local.GetUtcOffset(DateTime.Now),
 			LocationCoordinates = location == null ? "" : $"{location.Latitude},{location.Longitude}",
 			Notes = NoteEditor.Text
